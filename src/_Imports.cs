@@ -1,10 +1,8 @@
 global using System.Threading.Tasks;
-global using IxlaLix.Logging;
 global using CommunityToolkit.Mvvm.Messaging;
 global using IxlaLix.ExceptionHandling;
 global using IxlaLix.Navigation;
 global using Jalnovik.IxlaLix.Core;
-global using Jalnovik.IxlaLix.Core.Local;
 global using System.Diagnostics.CodeAnalysis;
 global using Microsoft.AspNetCore.Components;
 global using Microsoft.AspNetCore.Components.Authorization;
