@@ -35,6 +35,11 @@ public static class ServiceCollectionExtensions
 
         // The configuration from configureOptions reaches MudBlazor here.
         services.AddMudServices(toolkitOptions.MudServicesConfiguration.ToAction());
+
+        // Every base component injects these.
+        services.AddScoped<LayoutService>();
+        services.AddScoped<UserUIPreferences>();
+        services.AddWebStorages();
     }
 
     public static Action<IxlaLixOptions>? ToAction(
