@@ -8,7 +8,7 @@ namespace Jalnovik.IxlaLix.Core;
 /// Base class for MudBlazor-compliant components, providing standard parameters for width and height,
 /// loading state, and automatic synchronization with CommunityToolkit.Mvvm.Messaging theme and preference updates.
 /// </summary>
-public abstract class SMudComponentBase : MudComponentBase
+public abstract class SMudComponentBase : MudComponentBase, IDisposable
 {
     private bool disposed;
 
