@@ -33,10 +33,16 @@ public class BrowserCookieStorage(IJSRuntime jsRuntime) : ICookieStorage
 {
     public const string ModulePath = "./_content/IxlaLix/cookies.js";
 
+    private Task<IJSObjectReference>? module;
+
+    /// <summary>
+    /// The cookie module, imported once for this storage.
+    /// </summary>
+    private Task<IJSObjectReference> Module => this.module ??= jsRuntime.InvokeAsync<IJSObjectReference>("import", ModulePath).AsTask();
+
     public async ValueTask<T?> GetItemAsync<T>(string key)
     {
-        var module = await jsRuntime.InvokeAsync<IJSObjectReference>("import", ModulePath);
-        var cookies = await module.InvokeAsync<string?>("getCookies") ?? "";
+        var cookies = await (await this.Module).InvokeAsync<string?>("getCookies") ?? "";
         var prefix = Uri.EscapeDataString(key) + "=";
         foreach (var cookie in cookies.Split(';', StringSplitOptions.TrimEntries))
         {
@@ -53,14 +59,12 @@ public class BrowserCookieStorage(IJSRuntime jsRuntime) : ICookieStorage
         if (!string.IsNullOrEmpty(options.Domain)) cookie.Append($"; domain={options.Domain}");
         if (!string.IsNullOrEmpty(options.SameSite)) cookie.Append($"; samesite={options.SameSite}");
         if (options.Secure) cookie.Append("; secure");
-        var module = await jsRuntime.InvokeAsync<IJSObjectReference>("import", ModulePath);
-        await module.InvokeVoidAsync("setCookie", cookie.ToString());
+        await (await this.Module).InvokeVoidAsync("setCookie", cookie.ToString());
     }
 
     public async ValueTask RemoveItemAsync(string key)
     {
-        var module = await jsRuntime.InvokeAsync<IJSObjectReference>("import", ModulePath);
-        await module.InvokeVoidAsync("removeCookie", Uri.EscapeDataString(key));
+        await (await this.Module).InvokeVoidAsync("removeCookie", Uri.EscapeDataString(key));
     }
 }
 
