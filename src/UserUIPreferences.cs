@@ -143,7 +143,7 @@ public record UserUIPreferences {
 
             // Stores the resolved name, such as "fr-FR", so an unsupported request is saved as
             // "en-US".
-            await localStorage.SetItemAsync("BlazorCulture", newCulture.Name).ConfigureAwait(false);
+            await localStorage.SetItemAsync("BlazorCulture", newCulture.Name);
 
             CultureInfo.DefaultThreadCurrentCulture = newCulture;
             CultureInfo.DefaultThreadCurrentUICulture = newCulture;

@@ -1,4 +1,5 @@
 using System.Globalization;
+using Bunit;
 using MudBlazor;
 
 namespace Jalnovik.IxlaLix.Core.Tests;
@@ -69,6 +70,14 @@ public class UserUIPreferencesTests : IxlaLixTestContext
 
             var saved = this.JSInterop.Invocations["localStorage.setItem"].Select(i => i.Arguments[1]);
             Assert.Equal(["fr-FR", "en-US"], saved);
+
+            // A save that completes off the renderer's thread still lets subscribers re-render.
+            var rich = this.Render<TestRich>();
+            var save = this.JSInterop.SetupVoid("localStorage.setItem", "BlazorCulture", "es-ES");
+            var change = this.Renderer.Dispatcher.InvokeAsync(() => this.Preferences.SetUILanguageAsync("es-ES"));
+            await Task.Run(save.SetVoidResult);
+            await change;
+            Assert.Equal(2, rich.RenderCount);
         }
         finally
         {
