@@ -122,7 +122,7 @@ namespace Jalnovik.IxlaLix.Core
         public static float ClampScale(float scale) =>
             MathF.Min(AppTheme.FontMax, MathF.Max(AppTheme.FontMin, scale));
         public static bool CanIncrease(float scale) => scale + AppTheme.FontStep <= AppTheme.FontMax + 0.001f;
-        public static bool CanDecrease(float scale) => scale - AppTheme.FontStep >= AppTheme.FontMin;
+        public static bool CanDecrease(float scale) => scale > AppTheme.FontMin + 0.001f;
         public static float NextIncrease(float scale) => ClampScale(scale + AppTheme.FontStep);
         public static float NextDecrease(float scale) => ClampScale(scale - AppTheme.FontStep);
         /// <summary>
