@@ -13,7 +13,7 @@ namespace Jalnovik.IxlaLix.Core
     public class AppTheme : MudTheme
     {
         public int GridSpacing { get; set; } = 6;
-        public int ElementElevation { get; set; } = 25;
+        public int ElementElevation { get; set; } = Elevation.SoftShadow;
         public bool ElementRounded { get; set; } = true;
         public bool ElementDropShadow { get; set; } = false;
         public bool ElementDense { get; private set; } = false;
@@ -55,10 +55,9 @@ namespace Jalnovik.IxlaLix.Core
         public bool CanDecreaseFont => CanDecrease(FontScale);
 
         /// <summary>
-        /// The 2f cap equals FontMax. From 1.0 this walks 1.2, 1.4 … 2.0, which hits the upper
-        /// FontScaleSteps entries.
+        /// From 1.0 this walks 1.2, 1.4 … 2.0, which hits the upper FontScaleSteps entries.
         /// </summary>
-        public void IncreaseFont() => SetFontScale(Math.Min(2f, FontScale + AppTheme.FontStep));
+        public void IncreaseFont() => SetFontScale(Math.Min(AppTheme.FontMax, FontScale + AppTheme.FontStep));
         /// <summary>
         /// Below 1.0 the 0.2 step does not follow FontScaleSteps (0.85, 0.7, 0.55). From 1.0 it
         /// goes 0.8, 0.6, then clamps to 0.55.

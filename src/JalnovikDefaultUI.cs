@@ -175,7 +175,7 @@ namespace Jalnovik.IxlaLix.Core
             Shadows = new Shadow(),
             ZIndex = new ZIndex(),
             PseudoCss = new PseudoCss(),
-            ElementElevation = 25,
+            ElementElevation = Elevation.SoftShadow,
             ElementOutlined = false,
             ButtonVariant = Variant.Text,
             FormVariant = Variant.Text,
