@@ -53,7 +53,6 @@ public abstract class SPageComponentBase : BlazorNavigationPageBase
     /// </summary>
     protected override async ValueTask<bool> ConfirmNavigationAsync(string unsavedChangesMessage, string pageLoadingMessage, string backgroundRunningMessage, string dialogTitle)
     {
-        var title = dialogTitle;
         // The message picks the first reason that applies: unsaved changes come before loading,
         // which comes before background work.
         var body = PageState.HasFlag(PageState.IsStateDirty) ? unsavedChangesMessage :
@@ -63,7 +62,7 @@ public abstract class SPageComponentBase : BlazorNavigationPageBase
         {
             // A custom handler replaces the base dialog completely, and its result decides whether
             // navigation goes ahead.
-            return await CustomConfirmHandler(title, body).ConfigureAwait(false);
+            return await CustomConfirmHandler(dialogTitle, body).ConfigureAwait(false);
         }
 
         return await base.ConfirmNavigationAsync(unsavedChangesMessage, pageLoadingMessage, backgroundRunningMessage, dialogTitle).ConfigureAwait(false);
